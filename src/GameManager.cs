@@ -19,6 +19,7 @@ namespace valbedex
 
         [SerializeField] private Button _startServerBtn;
         [SerializeField] private GameObject _ingameUI;
+        [SerializeField] private string _serverAddress = "203.0.113.10";
 
         // Start is called before the first frame update
         void Start()
@@ -44,7 +45,7 @@ namespace valbedex
             {
                 UnityTransport utpRef = (UnityTransport)NetworkManager.Singleton.NetworkConfig.NetworkTransport;
                 if (utpRef)
-                    utpRef.SetConnectionData(Sanitize("203.0.113.10"), (ushort)7777);
+                    utpRef.SetConnectionData(Sanitize(_serverAddress), (ushort)7777);
 
                 NetworkManager.Singleton.ConnectionApprovalCallback = ApprovalCheck;
                 NetworkManager.Singleton.StartServer();
@@ -60,7 +61,7 @@ namespace valbedex
 
             UnityTransport utpRef = (UnityTransport)NetworkManager.Singleton.NetworkConfig.NetworkTransport;
             if (utpRef)
-                utpRef.SetConnectionData(Sanitize("203.0.113.10"), (ushort)7777);
+                utpRef.SetConnectionData(Sanitize(_serverAddress), (ushort)7777);
 
             NetworkManager.Singleton.ConnectionApprovalCallback = ApprovalCheck;
             // True means the client has started, not that the server has approved it yet.
