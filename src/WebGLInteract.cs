@@ -29,6 +29,9 @@ namespace valbedex
         {
             Debug.Log("Send Login!");
             _waitingUI.SetActive(true);
+#if UNITY_WEBGL && !UNITY_EDITOR
+            LoginWithMetamask();
+#endif
         }
 
         /// <summary>
