@@ -35,14 +35,14 @@ public static class Program
                     button.onClick.Invoke();
                 break;
             case "send":
-                GameObject.Find(words[1]).SendMessage(words[2], words.ElementAtOrDefault(3));
+                GameObject.Find(words[1])?.SendMessage(words[2], words.ElementAtOrDefault(3));
                 break;
             case "mouse":
                 Input._mouseButton = true;
                 EventSystem._pointerOverUI = words.Length > 1;
                 break;
             case "key":
-                Input._keyDown = Enum.Parse<KeyCode>(words[1]);
+                Enum.TryParse(words[1], out Input._keyDown);
                 break;
             case "look":
                 var camera = CameraManager.Instance.MainCam.transform;
