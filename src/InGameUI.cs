@@ -33,9 +33,9 @@ namespace valbedex
                 _soundImg.gameObject.SetActive(!_playSound);
             });
 
-            _action1.onClick.AddListener(() => Player.Instance.PlayDance("dance1"));
-            _action2.onClick.AddListener(() => Player.Instance.PlayDance("dance2"));
-            _action3.onClick.AddListener(() => Player.Instance.PlayDance("dance3"));
+            _action1.onClick.AddListener(() => Player.Instance?.PlayDance("dance1"));
+            _action2.onClick.AddListener(() => Player.Instance?.PlayDance("dance2"));
+            _action3.onClick.AddListener(() => Player.Instance?.PlayDance("dance3"));
         }
 
         // Update is called once per frame
