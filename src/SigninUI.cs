@@ -17,7 +17,7 @@ namespace valbedex
         // Start is called before the first frame update
         void Start()
         {
-            _btnSignGuess.onClick.AddListener(() => LoginAsGuess());
+            _btnSignGuess.onClick.AddListener(() => LoginAsGuest());
             _btnSignMetamask.onClick.AddListener(() => LoginMetaMask());
         }
 
@@ -45,7 +45,7 @@ namespace valbedex
         /// <summary>
         /// A null account is how guest login is passed to GameManager.
         /// </summary>
-        void LoginAsGuess()
+        void LoginAsGuest()
         {
             _gameManager.Login(null);
             this.gameObject.SetActive(false);
