@@ -45,7 +45,7 @@ namespace valbedex
             {
                 UnityTransport utpRef = (UnityTransport)NetworkManager.Singleton.NetworkConfig.NetworkTransport;
                 if (utpRef)
-                    utpRef.SetConnectionData(Sanitize(_serverAddress), (ushort)7777);
+                    utpRef.SetConnectionData(Sanitize(_serverAddress), 7777);
 
                 NetworkManager.Singleton.ConnectionApprovalCallback = ApprovalCheck;
                 NetworkManager.Singleton.StartServer();
@@ -61,7 +61,7 @@ namespace valbedex
 
             UnityTransport utpRef = (UnityTransport)NetworkManager.Singleton.NetworkConfig.NetworkTransport;
             if (utpRef)
-                utpRef.SetConnectionData(Sanitize(_serverAddress), (ushort)7777);
+                utpRef.SetConnectionData(Sanitize(_serverAddress), 7777);
 
             NetworkManager.Singleton.ConnectionApprovalCallback = ApprovalCheck;
             // True means the client has started, not that the server has approved it yet.
