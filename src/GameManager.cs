@@ -77,10 +77,8 @@ namespace valbedex
         void ApprovalCheck(NetworkManager.ConnectionApprovalRequest request,
             NetworkManager.ConnectionApprovalResponse response)
         {
-            Transform transform = _spawnPos.transform;
-
-            response.Position = transform.position;
-            response.Rotation = transform.rotation;
+            response.Position = _spawnPos.transform.position;
+            response.Rotation = _spawnPos.transform.rotation;
             response.CreatePlayerObject = true;
             response.Approved = true;
         }

@@ -48,8 +48,7 @@ namespace valbedex
             {
                 // Five characters from the 62-letter set give 62^5, about 916 million, possible
                 // names; duplicates are not prevented.
-                string randomName = "Guess " + GenerateRandomString(5);
-                PlayerName.Value = randomName;
+                PlayerName.Value = "Guess " + GenerateRandomString(5);
 
                 var cameraLookPoint = Resources.Load<GameObject>("Camera/LookPoint");
                 var lookpoint = Instantiate(cameraLookPoint);
